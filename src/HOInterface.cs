@@ -54,7 +54,7 @@ public class HOInterface : MonoBehaviour
     {
     }
 
-    public void AddBonus(GameObject obj, int amount, string multiplier)
+    public void AddBonus(GameObject obj, int amount, string multiplier = "")
     {
         AddBonus(obj.transform.position, amount, multiplier);
     }

@@ -56,6 +56,16 @@ public class SaveDataBinder : SerializationBinder
 /// </summary>
 public class Player : MonoBehaviour
 {
+    /// <summary>
+    /// Play modes read by HiddenObjectScene: ITEMS lists item names, SILHOUETTE keeps found items'
+    /// shadows.
+    /// </summary>
+    public enum PlayMode
+    {
+        ITEMS = 0,
+        SILHOUETTE = 3,
+    }
+
     public static Player player;
     
     public string name;
