@@ -167,7 +167,7 @@ public static class Game
         var parts = new List<string>();
         Text text = t.GetComponent<Text>();
         if (text != null && text.text.Length > 0)
-            parts.Add("\"" + text.text + "\"");
+            parts.Add("\"" + text.text + "\"" + (text.color.r + text.color.g + text.color.b < 3 ? " in " + Colour(text.color) : ""));
         Image image = t.GetComponent<Image>();
         if (image != null && image.sprite)
             parts.Add("image " + image.sprite.textureRect.width + "x" + image.sprite.textureRect.height);
@@ -197,7 +197,7 @@ public static class Game
         s.Append("position " + At(t.position) + ", scale " + Pair(t.localScale.x, t.localScale.y) + ", rotation " + t.eulerAngles.z.ToString("0.#", Invariant) + "\n");
         Graphic graphic = t.GetComponent<Graphic>();
         if (graphic != null)
-            s.Append("colour " + string.Join(" ", new[] { graphic.color.r, graphic.color.g, graphic.color.b }.Select(v => v.ToString("0.##", Invariant))) + ", alpha " + graphic.color.a.ToString("0.##", Invariant) + "\n");
+            s.Append("colour " + Colour(graphic.color) + ", alpha " + graphic.color.a.ToString("0.##", Invariant) + "\n");
         CanvasGroup group = t.GetComponent<CanvasGroup>();
         if (group != null)
             s.Append("group alpha " + group.alpha.ToString("0.##", Invariant) + (group.blocksRaycasts ? "" : ", lets clicks through") + (group.interactable ? "" : ", not interactable") + "\n");
@@ -211,6 +211,11 @@ public static class Game
         if (what.Length > 0)
             s.Append(what + "\n");
         return s.ToString().TrimEnd();
+    }
+
+    static string Colour(Color c)
+    {
+        return string.Join(" ", new[] { c.r, c.g, c.b }.Select(v => v.ToString("0.##", Invariant)));
     }
 
     static string At(Vector3 p)

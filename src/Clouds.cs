@@ -23,8 +23,8 @@ public class Clouds : MonoBehaviour
         }
         pos=transform.position;
         t=0;
+        Update();
         GameObject copy=Instantiate(gameObject);
-        // width is still zero on the first Start, since Update sets it later.
         copy.transform.position=pos+Vector3.left*width;
         copy.transform.SetParent(transform);
         copy.transform.localScale=Vector2.one;

@@ -52,6 +52,10 @@ public class HOInterface : MonoBehaviour
 
     public void AddWrong()
     {
+        GameObject tmp = Instantiate(wrong);
+        tmp.SetActive(true);
+        tmp.transform.SetParent(transform);
+        tmp.transform.position = Input.mousePosition;
     }
 
     public void AddBonus(GameObject obj, int amount, string multiplier = "")
@@ -246,7 +250,14 @@ public class HOInterface : MonoBehaviour
                     obj = HiddenObjectScene.ZoomButton("zoom_2_bg");
             }
 
-            ShowHint(obj, deplete);
+            // In the word search the hint flashes a word instead of marking its dummy object.
+            if (Word.puzzle != null)
+            {
+                Word.puzzle.Hint();
+                Player.player.hint = 0;
+            }
+            else
+                ShowHint(obj, deplete);
             AudioManager.Sfx("hint");
         }
     }
@@ -554,10 +565,6 @@ public class HOInterface : MonoBehaviour
         {
             float prevoffset = offset;
             offset -= Time.deltaTime * 2f;
-
-            // This assignment runs before the check below, so the tutorial block that follows
-            // never runs.
-            disableTutorial = true;
 
             // The check is true only on the frame where offset first crosses from positive to zero
             // or below, once the panels have finished sliding in.

@@ -544,6 +544,7 @@ public class HiddenObjectScene : MonoBehaviour {
     }
 
     private void Update() {
+        HandleTouch();
         lastTimeObjectFound += Time.deltaTime; // Keep track of time to earn multipliers
     }
 }

@@ -7,7 +7,7 @@ public class LogoAnimatior : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-	
+		StartCoroutine(LoadSprite());
 	}
 	
 	public IEnumerator LoadSprite()
