@@ -25,7 +25,7 @@ public class Clouds : MonoBehaviour
         t=0;
         Update();
         GameObject copy=Instantiate(gameObject);
-        copy.transform.position=pos+Vector3.left*width;
+        copy.transform.position=transform.position+Vector3.left*width;
         copy.transform.SetParent(transform);
         copy.transform.localScale=Vector2.one;
         
