@@ -24,7 +24,7 @@ public class SaveTests : IDisposable
     }
 
     [Fact]
-    public void Saves_ProfileIsReadBackAndAForeignTypeIsRefused()
+    public void Job24_Saves_ProfileIsReadBackAndAForeignTypeIsRefused()
     {
         Player p = new GameObject("Player").AddComponent<Player>();
         p.id = 0;
