@@ -10,6 +10,7 @@ using UnityEngine.UI;
 public static class Game
 {
     static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
+    static readonly Dictionary<string, int> Numbers = new Dictionary<string, int> { { "tap", 2 }, { "drag", 4 }, { "pan", 4 }, { "pinch", 2 }, { "wait", 1 } };
 
     /// <summary>Starts the game at the menu, as the Unity player loads its first scene.</summary>
     public static void Boot()
@@ -24,6 +25,9 @@ public static class Game
         string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0)
             return "";
+        int count;
+        if (Numbers.TryGetValue(a[0], out count) && (a.Length <= count || !a.Skip(1).Take(count).All(Number)))
+            return "can't read: " + a[0] + " takes " + count + (count == 1 ? " number" : " numbers");
         switch (a[0] + (a.Length > 1 ? "" : "."))
         {
             case "look.": return Look();
@@ -59,8 +63,10 @@ public static class Game
                 string value = string.Join(" ", a.Skip(2));
                 if (a[0] == "type" && t.GetComponent<InputField>() != null)
                     t.GetComponent<InputField>().text = value;
-                else if (a[0] == "set" && t.GetComponent<Slider>() != null)
+                else if (a[0] == "set" && t.GetComponent<Slider>() != null && Number(value))
                     t.GetComponent<Slider>().value = Math.Clamp(F(value), 0, 1);
+                else if (a[0] == "set" && t.GetComponent<Slider>() != null)
+                    return "can't read: set takes a number from 0 to 1";
                 else
                     return a[1] + ": can't " + a[0] + " there";
                 PlayerLoop.RunFrame();
@@ -83,6 +89,12 @@ public static class Game
     static float F(string s)
     {
         return float.Parse(s, Invariant);
+    }
+
+    static bool Number(string s)
+    {
+        float f;
+        return float.TryParse(s, NumberStyles.Float, Invariant, out f) && float.IsFinite(f);
     }
 
     static void Mouse(Vector3 position, bool left, bool right, Action beforeUpdate = null)
@@ -127,16 +139,29 @@ public static class Game
         Button button = t.GetComponent<Button>();
         if (button != null && button.enabled && button.interactable)
         {
-            button.onClick.Invoke();
+            Handle(() => button.onClick.Invoke());
             return "clicked " + path;
         }
         Toggle toggle = t.GetComponent<Toggle>();
         if (toggle != null && toggle.enabled && toggle.interactable)
         {
-            toggle.isOn = !toggle.isOn;
+            Handle(() => toggle.isOn = !toggle.isOn);
             return path + (toggle.isOn ? " on" : " off");
         }
         return path + ": nothing to press";
+    }
+
+    /// <summary>Runs a click's handlers as Unity's event system does: an exception is logged and the game goes on.</summary>
+    static void Handle(Action handlers)
+    {
+        try
+        {
+            handlers();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
     }
 
     /// <summary>The scene, then every shown object that has a text or an image or takes input.</summary>

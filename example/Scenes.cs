@@ -94,6 +94,7 @@ public static class Scenes
         GameObject map = Make("Map");
         Transform m = map.transform;
         GameObject slot = Make("slot", m, 0, 100);
+        slot.GetComponent<RectTransform>().sizeDelta = new Vector2(450, 400);
         Image(slot.transform, "preview", 0, 40, 320, 180).sprite = null;
         Button(slot.transform, "play", 0, -110, "play");
         Add<Image>(Button(slot.transform, "selection", 0, 0, null).gameObject);
@@ -101,7 +102,7 @@ public static class Scenes
         Label(slot.transform, "name", 0, 150, "", false);
         Image(m, "star", -800, 450, 64, 64);
         foreach (string list in new[] { "list", "list_top" })
-            Make("content", Make("viewport", Make(list, m, 0, list == "list" ? 100 : -300).transform).transform);
+            Add<HorizontalLayoutGroup>(Make("content", Make("viewport", Make(list, m, 0, list == "list" ? 100 : -300).transform).transform));
         Label(Label(m, "top", -800, 450, "stars").transform, "count", 80, 0, "", false);
         Label(Label(m, "score", -500, 450, "points").transform, "count", 100, 0, "", false);
         Label(Make("about", m, 0, -150).transform, "text", 0, 0, "", false);

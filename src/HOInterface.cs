@@ -377,6 +377,7 @@ public class HOInterface : MonoBehaviour
                 items.gameObject.SetActive(false);
             for (int i = 0; i < amount; i++)
             {
+                if (i >= Player.player.items.Count) break;
                 string name = Player.player.items[i].name;
                 if (sil.Find(item => item.name == name) == null && !name.Contains("garbage"))
                 {
@@ -394,6 +395,9 @@ public class HOInterface : MonoBehaviour
                             check.transform.localScale = new Vector2(1f, h / w);
                         check.gameObject.SetActive(true);
                     }
+                } else
+                {
+                    amount++;
                 }
             }
         }

@@ -125,14 +125,13 @@ public class HiddenObjectScene : MonoBehaviour {
     }
 
     void ZoomCamera(float offset, float speed) {
-        // Scale is clamped to 1.0–1.5, so the view can never shrink below the screen. A negative x
-        // scale from mirrored mode would be pushed up to 1.0 by the first zoom.
-        float zoomFactor = transform.localScale.x + offset * speed;
+        // Scale is clamped to 1.0–1.5, so the view can never shrink below the screen.
+        float zoomFactor = Mathf.Abs(transform.localScale.x) + offset * speed;
         if (zoomFactor > 1.5f)
             zoomFactor = 1.5f;
         if (zoomFactor < 1.0f)
             zoomFactor = 1.0f;
-        transform.localScale = new Vector2(zoomFactor, zoomFactor);
+        transform.localScale = new Vector2(Mathf.Sign(transform.localScale.x) * zoomFactor, zoomFactor);
 
         CheckBounds();
     }
@@ -142,8 +141,8 @@ public class HiddenObjectScene : MonoBehaviour {
         float y = transform.position.y;
         // Width and height of the scaled content in pixels; the 1080 factors cancel out, so h is
         // scale times screen height.
-        float w = transform.localScale.x * Camera.main.pixelWidth;
-        float h = transform.localScale.x * 1080 * Camera.main.pixelHeight / 1080;
+        float w = Mathf.Abs(transform.localScale.x) * Camera.main.pixelWidth;
+        float h = Mathf.Abs(transform.localScale.x) * 1080 * Camera.main.pixelHeight / 1080;
         // corners
         if (x + w / 2 < Camera.main.pixelWidth) {
             x = Camera.main.pixelWidth - w / 2;

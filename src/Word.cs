@@ -316,8 +316,8 @@ public class Word : MonoBehaviour
         Vector3 pos1 = mObjData[0].transform.position;
         Vector3 pos2 = mObjData[mObjData.Count-1].transform.position;
 
-        float mulx = (pos2.x - pos1.x) / mW;
-        float muly = (pos2.y - pos1.y) / mH;
+        float mulx = (pos2.x - pos1.x) / (mW - 1);
+        float muly = (pos2.y - pos1.y) / (mH - 1);
 
         Vector3 p = Input.mousePosition;
 
@@ -326,7 +326,7 @@ public class Word : MonoBehaviour
         float dx = p.x / mulx;
         float dy = p.y / muly;
 
-        if (dx > -0.5f && dx < mW + 0.5f && dy > -0.5f && dy < mH + 0.5f)
+        if (dx > -0.5f && dx < mW - 0.5f && dy > -0.5f && dy < mH - 0.5f)
         {
             if (dx >= mW)
                 dx = mW - 1;
@@ -340,7 +340,7 @@ public class Word : MonoBehaviour
             if (dy < 0)
                 dy = 0;
 
-            return new Vector2(Mathf.Floor(dx), Mathf.Floor(dy));
+            return new Vector2(Mathf.Floor(dx + 0.5f), Mathf.Floor(dy + 0.5f));
         }
         else
             return new Vector2(-1, -1);

@@ -153,8 +153,9 @@ public class JobTests : Play
         Assert.Equal(("0", "0"), (Text("Map/top/count"), Text("Map/score/count")));
         Do("click " + slots + "[5]/play", "wait 0.3");
         Assert.Equal("You need more stars to open this location.", Text("MessageBox/text"));
+        Assert.Equal((960f, 450f), (At(slots + "[1]").position.x, At(slots + "[2]").localPosition.x));
         Do("click MessageBox/msgboxok", "click Map/right", "wait 0.5");
-        Assert.InRange(At("Map/list/viewport/content").localPosition.x, -481f, -450f);
+        Assert.InRange(At(slots + "[2]").position.x, 929f, 960f);
         Assert.True(Shown("Map/left"));
         Do("click " + slots + "[2]/selection");
         Assert.Equal("Shelves full of secrets.", Text("Map/about/text"));

@@ -69,23 +69,34 @@ public class RuleTests : Play
     }
 
     [Fact]
-    public void HOInterface_ScrambledModeKeepsEachNamesLetters_MirroredModeFlipsRoomAndNames()
+    public void HOInterface_SilhouettesShowSixBesideTheGarbage_ScrambledKeepsEachNamesLetters_MirroredStaysMirroredWhenZoomedAndPanned()
     {
-        Level(1, "scrambled");
+        Level(1, "silhouettes");
+        Assert.Equal(6, Listed().Count);
+        Assert.True(Shown("HOInterface/panel/recycle/sil_recycle"));
+        Reopen(1, "scrambled");
         foreach (string item in Listed())
         {
             string name = LocalizedString.Localize("ho1_" + item);
             Assert.Equal(string.Concat((char.ToUpper(name[0]) + name.Substring(1)).OrderBy(c => c)), string.Concat(Text("HOInterface/panel/" + item).OrderBy(c => c)));
         }
-        Do("click HOInterface/panel/pause", "click Pause/map", "click MessageBox/msgboxyes", "wait 1.5",
-            "click Map/list/viewport/content/slot(Clone)[1]/play", "wait 0.3", "click SelectGameMode/mirrored",
-            "click SelectGameMode/msgboxok", "wait 2");
+        Reopen(1, "mirrored");
         Assert.Equal(-1f, At("room").localScale.x);
         Assert.All(Listed(), item => Assert.Equal(-1f, At("HOInterface/panel/" + item).localScale.x));
+        Do("pinch 100 300", "pan 960 540 3000 -2000");
+        Assert.Equal((-1.5f, 1.5f), (At("room").localScale.x, At("room").localScale.y));
+        Assert.Equal((1440f, 270f), (At("room").position.x, At("room").position.y));
+    }
+
+    static void Reopen(int slot, string mode)
+    {
+        Do("click HOInterface/panel/pause", "click Pause/map", "click MessageBox/msgboxyes", "wait 1.5",
+            "click Map/list/viewport/content/slot(Clone)[" + slot + "]/play", "wait 0.3", "click SelectGameMode/" + mode,
+            "click SelectGameMode/msgboxok", "wait 2");
     }
 
     [Fact]
-    public void Word_AReversedDragFindsAWord_ADragOffItFindsNone()
+    public void Word_AReversedDragAndDragsFromOffTheEndLettersCentresFindWords_ADragOffItFindsNone()
     {
         Level(4);
         string item = Listed()[0];
@@ -96,6 +107,15 @@ public class RuleTests : Play
         WordGrid.Drag(beyond, first);
         Assert.Contains(item, Listed());
         Assert.True(WordGrid.Find(item, reversed: true));
+
+        foreach (string other in Listed())
+        {
+            var (start, end) = WordGrid.Places(Text("HOInterface/panel/" + other).ToUpper())[0];
+            Vector3 step = (end.position - start.position).normalized * 12;
+            Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}",
+                start.position.x - step.x, start.position.y - step.y, end.position.x + step.x, end.position.y + step.y), "wait 0.1");
+            Assert.DoesNotContain(other, Listed());
+        }
     }
 
     [Fact]

@@ -82,6 +82,8 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
+        /// <summary>1 for zero and above, else -1.</summary>
+        public static float Sign(float f) { return f >= 0 ? 1f : -1f; }
     }
 
     public static class Random

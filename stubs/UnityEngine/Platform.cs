@@ -49,7 +49,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "hidden-object-game");
+                string path = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "hidden-object-game");
                 Directory.CreateDirectory(path);
                 return path;
             }

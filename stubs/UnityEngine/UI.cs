@@ -114,4 +114,23 @@ namespace UnityEngine.UI
     }
 
     public class Outline : MonoBehaviour { }
+
+    /// <summary>After the Updates of a frame, places the active children side by side from its own origin, as Unity's layout does before drawing.</summary>
+    public class HorizontalLayoutGroup : MonoBehaviour
+    {
+        public float spacing;
+
+        void LateUpdate()
+        {
+            float x = 0, before = -1;
+            foreach (Transform child in transform)
+            {
+                if (!child.gameObject.activeSelf) continue;
+                float width = ((RectTransform)child).sizeDelta.x;
+                if (before >= 0) x += before / 2 + spacing + width / 2;
+                child.localPosition = new Vector3(x, 0, child.localPosition.z);
+                before = width;
+            }
+        }
+    }
 }
