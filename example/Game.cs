@@ -63,10 +63,12 @@ public static class Game
                 string value = string.Join(" ", a.Skip(2));
                 if (a[0] == "type" && t.GetComponent<InputField>() != null)
                     t.GetComponent<InputField>().text = value;
-                else if (a[0] == "set" && t.GetComponent<Slider>() != null && Number(value))
-                    t.GetComponent<Slider>().value = Math.Clamp(F(value), 0, 1);
                 else if (a[0] == "set" && t.GetComponent<Slider>() != null)
-                    return "can't read: set takes a number from 0 to 1";
+                {
+                    if (!Number(value))
+                        return "can't read: set takes a number from 0 to 1";
+                    t.GetComponent<Slider>().value = Math.Clamp(F(value), 0, 1);
+                }
                 else
                     return a[1] + ": can't " + a[0] + " there";
                 PlayerLoop.RunFrame();
@@ -94,7 +96,7 @@ public static class Game
     static bool Number(string s)
     {
         float f;
-        return float.TryParse(s, NumberStyles.Float, Invariant, out f) && float.IsFinite(f);
+        return float.TryParse(s, NumberStyles.Float, Invariant, out f);
     }
 
     static void Mouse(Vector3 position, bool left, bool right, Action beforeUpdate = null)

@@ -122,14 +122,12 @@ namespace UnityEngine.UI
 
         void LateUpdate()
         {
-            float x = 0, before = -1;
+            float x = 0;
             foreach (Transform child in transform)
             {
                 if (!child.gameObject.activeSelf) continue;
-                float width = ((RectTransform)child).sizeDelta.x;
-                if (before >= 0) x += before / 2 + spacing + width / 2;
                 child.localPosition = new Vector3(x, 0, child.localPosition.z);
-                before = width;
+                x += ((RectTransform)child).sizeDelta.x + spacing;
             }
         }
     }
