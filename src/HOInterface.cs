@@ -436,8 +436,8 @@ public class HOInterface : MonoBehaviour
         panelPos.y = (-bottomOffset * offset * 2f  + bottomOffset) * mod;
         panel.transform.position = panelPos;
 
-        // Score and timer layout is applied only when the mode changes. Modes below 2 have no
-        // timer, so the score is centred.
+        // Score and timer layout is applied on the first frame and when the mode changes. Modes
+        // below 2 have no timer, so the score is centred.
         if (this.gamemode != Player.player.mode)
         {
             this.gamemode = Player.player.mode;
@@ -449,7 +449,7 @@ public class HOInterface : MonoBehaviour
 
     bool bonusAdded;
 	[HideInInspector]
-	public int gamemode;
+	public int gamemode = -1;
     [HideInInspector]
     public GameObject differenceHOMask, differenceHO;
 

@@ -202,9 +202,11 @@ public class Player : MonoBehaviour
         {
             var bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            var file = File.Open(Application.persistentDataPath + "/profile" + id.ToString() + ".dat", FileMode.Open);
-            var data = (PlayerData)bf.Deserialize(file);
-            file.Close();
+            PlayerData data;
+            using (var file = File.Open(Application.persistentDataPath + "/profile" + id.ToString() + ".dat", FileMode.Open))
+            {
+                data = (PlayerData)bf.Deserialize(file);
+            }
             PlayerDataToPlayer(data);
             return true;
         }

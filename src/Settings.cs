@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 /// <summary>
@@ -104,10 +105,21 @@ public class Settings : MonoBehaviour
             var bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
             var file = File.Open(Application.persistentDataPath + "/settings.dat", FileMode.Open);
-            var data = (SettingsData)bf.Deserialize(file);
-            file.Close();
-            SettingsDataToSettings(data);
-            SetFullScreenMode(fullscreen);
+            try
+            {
+                var data = (SettingsData)bf.Deserialize(file);
+                SettingsDataToSettings(data);
+                SetFullScreenMode(fullscreen);
+            }
+            catch (SerializationException e)
+            {
+                // A corrupt file, or one the binder refuses, leaves the defaults.
+                Debug.LogException(e);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
         Cursor.SetCursor(customcursor ? cursor : null, Vector2.zero, CursorMode.Auto);
     }
@@ -122,11 +134,13 @@ public class Settings : MonoBehaviour
     }
 
     /// <summary>
-    /// Settings are written whenever this component is destroyed, including when the app quits.
+    /// Settings are written whenever the kept instance is destroyed, including when the app quits.
+    /// A duplicate removing itself writes nothing.
     /// </summary>
     public void OnDestroy()
     {
-        Save();
+        if (settings == this)
+            Save();
     }
     
     void Update() 

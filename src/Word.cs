@@ -270,8 +270,8 @@ public class Word : MonoBehaviour
             if (Random.Range(0, 100) > 50)
             {
                 // Start from back of word
-                mCellX = mCellX + mDeltaX * mLength;
-                mCellY = mCellY + mDeltaY * mLength;
+                mCellX = mCellX + mDeltaX * (mLength - 1);
+                mCellY = mCellY + mDeltaY * (mLength - 1);
 
                 mDeltaX = -mDeltaX;
                 mDeltaY = -mDeltaY;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -53,7 +54,12 @@ public class JobTests : Play
         Assert.Equal((3, 100), (Player.player.mode, Player.player.stars));
 
         Do("click note/ok", "click IntroButton", "wait 1.5", "click HOInterface/panel/pause", "click Pause/map",
-            "click MessageBox/msgboxyes", "wait 1.5", "click Map/close", "wait 1.5", "click Menu/play", "wait 1.5");
+            "click MessageBox/msgboxyes", "wait 1.5", "click Map/close", "wait 1.5");
+        SettingsData saved;
+        using (FileStream f = File.OpenRead(Path.Combine(dir, "settings.dat")))
+            saved = (SettingsData)new BinaryFormatter().Deserialize(f);
+        Assert.Equal((0.4f, true), (saved.music, saved.fullscreen));
+        Do("click Menu/play", "wait 1.5");
         Assert.Equal("map", Scene());
         Assert.Equal("100", Text("Map/top/count"));
     }
@@ -348,6 +354,14 @@ public class JobTests : Play
         Do("wait 3");
         Assert.True(Shown("Win"));
         Assert.Equal("600", Text("Win/score"));
+
+        // Difficulty 8: a 16 by 15 grid, where a word of 15 letters fills a column either way.
+        foreach (string key in LocalizationLoader.localization.dictionary[0].Keys.Where(k => k.StartsWith("puzzle_5_word_")).ToList())
+            LocalizationLoader.localization.dictionary[0][key] = "congratulations";
+        Player.player.NewLevel("puzzle_5", 8);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("puzzle_5");
+        Do("wait 1");
+        Assert.Equal(240, WordGrid.Letters().Count);
     }
 
     [Fact]

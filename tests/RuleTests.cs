@@ -102,9 +102,12 @@ public class RuleTests : Play
         string item = Listed()[0];
         string word = Text("HOInterface/panel/" + item).ToUpper();
         var (first, last) = WordGrid.Places(word)[0];
-        Transform beyond = WordGrid.Letters().FirstOrDefault(t => t.position.y == first.position.y && System.Math.Abs(t.position.x - first.position.x) == 50 * word.Length && first.position.x != last.position.x)
-            ?? WordGrid.Letters().First(t => t.position.x == first.position.x && System.Math.Abs(t.position.y - first.position.y) == 50 * word.Length);
-        WordGrid.Drag(beyond, first);
+        Vector3 cell = (last.position - first.position) / (word.Length - 1);
+        Transform beyond = WordGrid.Letters().FirstOrDefault(t => (t.position - last.position - cell).magnitude < 1);
+        if (beyond != null)
+            WordGrid.Drag(beyond, first);
+        else
+            WordGrid.Drag(last, WordGrid.Letters().First(t => (t.position - first.position + cell).magnitude < 1));
         Assert.Contains(item, Listed());
         Assert.True(WordGrid.Find(item, reversed: true));
 

@@ -41,5 +41,11 @@ public class SaveTests : IDisposable
             new BinaryFormatter().Serialize(f, new List<int> { 1 });
         p.id = 1;
         Assert.Throws<SerializationException>(() => p.Load());
+
+        using (FileStream f = File.Create(Path.Combine(dir, "settings.dat")))
+            new BinaryFormatter().Serialize(f, new List<int> { 1 });
+        Settings s = new GameObject("Settings").AddComponent<Settings>();
+        Assert.Equal((0.4f, "en"), (s.music, s.lang));
+        s.Save();
     }
 }
