@@ -99,7 +99,7 @@ public class HOInterface : MonoBehaviour
             disableTutorial = true;
 
         zoom = transform.Find("zoom").gameObject;
-        zoom.gameObject.SetActive(false);
+        zoom.SetActive(false);
         bonus = transform.Find("bonus").gameObject;
         bonus.SetActive(false);
         wrong = transform.Find("wrong").gameObject;
@@ -161,7 +161,7 @@ public class HOInterface : MonoBehaviour
         {
             Destroy(zoomscene);
             zoomscene = null;
-            zoom.gameObject.SetActive(false);
+            zoom.SetActive(false);
             this.zoombutton.gameObject.SetActive(true);
             // Closing the magnifier counts as the handled click, so LateUpdate does not record a
             // miss for it.
@@ -177,7 +177,7 @@ public class HOInterface : MonoBehaviour
         {
             Destroy(zoomscene);
             zoomscene = null;
-            zoom.gameObject.SetActive(false);
+            zoom.SetActive(false);
             this.zoombutton.gameObject.SetActive(true);
             bonusAdded = true;
             return;
@@ -561,7 +561,7 @@ public class HOInterface : MonoBehaviour
 
         if (tooltip.activeSelf && Input.GetMouseButtonDown(0))
         {
-            tooltip.gameObject.SetActive(false);
+            tooltip.SetActive(false);
             bonusAdded = true;
         }
 

@@ -139,10 +139,9 @@ public class HiddenObjectScene : MonoBehaviour {
     void CheckBounds() {
         float x = transform.position.x;
         float y = transform.position.y;
-        // Width and height of the scaled content in pixels; the 1080 factors cancel out, so h is
-        // scale times screen height.
+        // Width and height of the scaled content in pixels.
         float w = Mathf.Abs(transform.localScale.x) * Camera.main.pixelWidth;
-        float h = Mathf.Abs(transform.localScale.x) * 1080 * Camera.main.pixelHeight / 1080;
+        float h = Mathf.Abs(transform.localScale.x) * Camera.main.pixelHeight;
         // corners
         if (x + w / 2 < Camera.main.pixelWidth) {
             x = Camera.main.pixelWidth - w / 2;
@@ -301,7 +300,7 @@ public class HiddenObjectScene : MonoBehaviour {
 
         // Chooses up to itemCount items. The order of preference is one garbage item, one zoom_1
         // item, one zoom_2 item, then plain items. Each random search gives up after 100 tries.
-        while (temp.Count > 0 && chosenItems < itemCount && chosenItems < itemCount) {
+        while (temp.Count > 0 && chosenItems < itemCount) {
             GameObject obj = null;
 
             var attempts = 0;
@@ -503,7 +502,7 @@ public class HiddenObjectScene : MonoBehaviour {
 
         // Turn off buttons on non-visible items so they cannot be clicked
         foreach (var o in temp) {
-            o.gameObject.AddComponent<CanvasGroup>().blocksRaycasts = false;
+            o.AddComponent<CanvasGroup>().blocksRaycasts = false;
             var s = transform.Find(o.name + "_shadow");
 
             if (s != null)

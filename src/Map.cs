@@ -151,7 +151,7 @@ public class Map : UIElement
 	{
 		float t = 0;
 		Vector3 defaultPos = star.transform.position;
-		star.gameObject.SetActive(true);
+		star.SetActive(true);
 		bool lr = Random.Range(0, 100) > 50;
 
 		while (t < 1)
@@ -171,7 +171,7 @@ public class Map : UIElement
 			yield return new WaitForFixedUpdate();
 		}
 		star.transform.position = defaultPos;
-		star.gameObject.SetActive(false);
+		star.SetActive(false);
 		// Runs the callback only after the star is back at its start and hidden.
 		fnc();
 		moving = false;

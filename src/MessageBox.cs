@@ -46,7 +46,7 @@ public class MessageBox : MonoBehaviour
 
 		// Alpha is (t-0.8)/0.2: 0 at t=0.8, 1 at t=1, so scale and fade share the same 0.2 s ramp.
 		gameObject.GetComponent<CanvasGroup>().alpha = (t - 0.8f) / 0.2f;
-		transform.localScale = (Vector2)new Vector2(t, t);
+		transform.localScale = new Vector2(t, t);
 	}
 
 	void OK()
@@ -78,6 +78,6 @@ public class MessageBox : MonoBehaviour
 			}
 		}
 		gameObject.GetComponent<CanvasGroup>().alpha = (t - 0.8f) / 0.2f;
-		transform.localScale = (Vector2)new Vector2(t, t);
+		transform.localScale = new Vector2(t, t);
 	}
 }

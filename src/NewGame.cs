@@ -48,7 +48,7 @@ public class NewGame : MonoBehaviour
 		if (cancel != null) { bno.onClick.AddListener(cancel); }
 
 		gameObject.GetComponent<CanvasGroup>().alpha = (t - 0.8f) / 0.2f;
-		transform.localScale = (Vector2)new Vector2(t, t);
+		transform.localScale = new Vector2(t, t);
 	}
 
 	void Accept()
@@ -103,6 +103,6 @@ public class NewGame : MonoBehaviour
 			}
 		}
 		gameObject.GetComponent<CanvasGroup>().alpha = (t - 0.8f) / 0.2f;
-		transform.localScale = (Vector2)new Vector2(t, t);
+		transform.localScale = new Vector2(t, t);
 	}
 }

@@ -33,7 +33,7 @@ public class Options : MonoBehaviour
 		close = false;
 		t = 0.8f;
 		gameObject.GetComponent<CanvasGroup>().alpha = (t - 0.8f) / 0.2f;
-		transform.localScale = (Vector2)new Vector2(t, t);
+		transform.localScale = new Vector2(t, t);
 
 		transform.Find("soundvolume").GetComponent<Slider>().value = Settings.settings.sound;
 		transform.Find("musicvolume").GetComponent<Slider>().value = Settings.settings.music;
@@ -83,6 +83,6 @@ public class Options : MonoBehaviour
 			}
 		}
 		gameObject.GetComponent<CanvasGroup>().alpha = (t - 0.8f) / 0.2f;
-		transform.localScale = (Vector2)new Vector2(t, t);
+		transform.localScale = new Vector2(t, t);
 	}
 }

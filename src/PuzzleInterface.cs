@@ -143,7 +143,7 @@ public class PuzzleInterface : MonoBehaviour
     {
         bonusAdded = false;
         if (tooltip != null && tooltip.activeSelf && Input.GetMouseButtonDown(0)) {
-            tooltip.gameObject.SetActive(false);
+            tooltip.SetActive(false);
         }
         
         if (!Player.player.pause)
@@ -177,7 +177,7 @@ public class PuzzleInterface : MonoBehaviour
             hintbutton.interactable = (Player.player.hint == 1f);
             
             // For example, 605.4 seconds gives minutes 10 and seconds 5, shown as "10:05".
-            var sminutes = (int)Mathf.Floor((float)Player.player.playtime / 60f);   
+            var sminutes = (int)Mathf.Floor(Player.player.playtime / 60f);   
             var sseconds = ((int)(Player.player.playtime)) % 60; 
             
             timer.text = string.Format("{0:D2}:{1:D2}",
