@@ -158,8 +158,7 @@ public class Map : UIElement
 		{
 			t += Time.deltaTime;
 
-			Vector3 localPos = content.transform.localPosition;
-			localPos = v * slotSize * Time.deltaTime * 4f;
+			Vector3 localPos = v * slotSize * Time.deltaTime * 4f;
 
 			// Arc height peaks at t = 0.5 and is zero at both ends, so the star leaves and lands
 			// on its straight path.
@@ -213,9 +212,8 @@ public class Map : UIElement
 
 		int i = 0;
 
-		foreach (string a in maps)
+		foreach (string lvlName in maps)
 		{
-			string lvlName = a;
 			Texture2D tex = Resources.Load("scenes/" + lvlName) as Texture2D;
 			GameObject slot = Instantiate(emptyslot);
 
@@ -310,15 +308,14 @@ public class Map : UIElement
 									
 									StartCoroutine(waitThenCallback(1f, () =>
 										{
-										string _level = lvlName;
-										Player.player.UnlockLevel(_level);
+										Player.player.UnlockLevel(lvlName);
 										// Choice 3 from the mode dialog is stored as difficulty 4.
 										if (_difficulty == 3)
 											_difficulty = 4;
-										Player.player.NewLevel(_level, _difficulty);
+										Player.player.NewLevel(lvlName, _difficulty);
 										HiddenObjectScene.ho = null; // Fix for null reference clicks
 
-										SceneManager.LoadScene(_level );
+										SceneManager.LoadScene(lvlName);
 										}));
 									}
 									); 

@@ -358,11 +358,8 @@ public class Word : MonoBehaviour
 
                 if (p.x != -1 && p.y != -1)
                 {
-                    int x = (int)p.x;
-                    int y = (int)p.y;
-
-                    startX = x;
-                    startY = y;
+                    startX = (int)p.x;
+                    startY = (int)p.y;
 
                     endX = startX;
                     endY = startY;
@@ -385,11 +382,8 @@ public class Word : MonoBehaviour
                 // If the pointer leaves the grid, the end keeps its last valid cell.
                 if (p.x != -1 && p.y != -1)
                 {
-                    int x = (int)p.x;
-                    int y = (int)p.y;
-
-                    endX = x;
-                    endY = y;
+                    endX = (int)p.x;
+                    endY = (int)p.y;
                 }
 
                 int ex = endX;
