@@ -168,8 +168,8 @@ public class HiddenObjectScene : MonoBehaviour {
 
         // The "zoom" and "zoomframe" objects are templates for Instantiate. They are hidden so
         // only their copies show, and this fails if either is absent.
-        var myZoom = GameObject.Find("zoom");
-        myZoom.SetActive(false);
+        var prefabZoom = GameObject.Find("zoom");
+        prefabZoom.SetActive(false);
 
         var prefabZoomFrame = GameObject.Find("zoomframe");
         prefabZoomFrame.SetActive(false);
@@ -184,7 +184,7 @@ public class HiddenObjectScene : MonoBehaviour {
         else
             Player.player.NewLevel(activeScene, Player.player.difficulty); // newlvl, HO
 
-        var temp = new List<GameObject>();
+        var candidates = new List<GameObject>();
         var itemCount = 15;
         // The ho == this check stops a second instance from flipping the content a second time.
         if (Player.player.playmode == 4 && ho == this) // mirrored, only mirror once, sly
@@ -193,7 +193,7 @@ public class HiddenObjectScene : MonoBehaviour {
         }
 
         // Get all objects and separate items and shadows
-        List<Transform> tempitems = new List<Transform>();
+        List<Transform> itemChildren = new List<Transform>();
         // Backgrounds are collected first because the button and item passes below look them up by
         // name.
         foreach (Transform t in transform) {
@@ -208,7 +208,7 @@ public class HiddenObjectScene : MonoBehaviour {
             if (t.name == "zoom_1" || t.name == "zoom_2") {
                 t.gameObject.SetActive(false);
 
-                var zoomImage = Instantiate(myZoom);
+                var zoomImage = Instantiate(prefabZoom);
                 zoomImage.transform.SetParent(transform);
                 zoomImage.transform.position = t.position;
                 zoomImage.SetActive(true);
@@ -217,14 +217,14 @@ public class HiddenObjectScene : MonoBehaviour {
             }
         }
 
-        List<Transform> tempshadows = new List<Transform>();
-        List<Transform> fix = new List<Transform>();
+        List<Transform> shadows = new List<Transform>();
+        List<Transform> otherChildren = new List<Transform>();
 
         // Sorts the children: shadows, zoom markers (which get an open-zoom handler), and every
         // other child as a candidate item.
         foreach (Transform child in transform) {
             if (child.name.Contains("_shadow")) // There is a shadow
-                tempshadows.Add(child);
+                shadows.Add(child);
             else if (child.name == "zoom_1" || child.name == "zoom_2") {
                 var zoomButton = zoom.Find(t => t.name == child.name + "_bg").GetComponent<Button>();
 
@@ -240,16 +240,16 @@ public class HiddenObjectScene : MonoBehaviour {
                 });
             } else if (child.name != "zoom_1" && child.name != "zoom_2" && child.name != "zoom_1_bg" &&
                        child.name != "zoom_2_bg")
-                fix.Add(child);
+                otherChildren.Add(child);
         }
 
-        foreach (var child in fix) {
+        foreach (var child in otherChildren) {
             // Items named zoom_1_* or zoom_2_* move under their zoom background together with
             // their shadow, so they only show while that zoom is open.
             if (child.name.Contains("zoom_1_")) {
                 var bg = zoombg.Find(t => t.name == "zoom_1_bg");
                 child.transform.SetParent(bg.transform);
-                var sh = tempshadows.Find(t => t.name == child.name + "_shadow");
+                var sh = shadows.Find(t => t.name == child.name + "_shadow");
 
                 if (sh != null)
                     sh.SetParent(bg.transform);
@@ -258,14 +258,14 @@ public class HiddenObjectScene : MonoBehaviour {
             if (child.name.Contains("zoom_2_")) {
                 var bg = zoombg.Find(t => t.name == "zoom_2_bg");
                 child.transform.SetParent(bg.transform);
-                var sh = tempshadows.Find(t => t.name == child.name + "_shadow");
+                var sh = shadows.Find(t => t.name == child.name + "_shadow");
 
                 if (sh != null)
                     sh.SetParent(bg.transform);
             }
 
             if (!child.name.Contains("_shadow"))
-                tempitems.Add(child);
+                itemChildren.Add(child);
         }
 
         // Each background gets a frame copy. Its close button is reparented onto the background so
@@ -282,14 +282,14 @@ public class HiddenObjectScene : MonoBehaviour {
             zoomFrame.SetActive(true);
         }
 
-        foreach (var temp1 in tempitems) {
+        foreach (var item in itemChildren) {
             // Crowd pieces are decoration only: they never block clicks, and each shows about half
             // the time (Range(0,100) > 50 is 49 of 100 values).
-            if (temp1.name.Contains("crowd")) {
-                temp1.gameObject.AddComponent<CanvasGroup>().blocksRaycasts = false;
-                temp1.gameObject.SetActive(Random.Range(0, 100) > 50);
+            if (item.name.Contains("crowd")) {
+                item.gameObject.AddComponent<CanvasGroup>().blocksRaycasts = false;
+                item.gameObject.SetActive(Random.Range(0, 100) > 50);
             } else
-                temp.Add(temp1.gameObject);
+                candidates.Add(item.gameObject);
         }
 
         // Randomly select our available items
@@ -300,12 +300,12 @@ public class HiddenObjectScene : MonoBehaviour {
 
         // Chooses up to itemCount items. The order of preference is one garbage item, one zoom_1
         // item, one zoom_2 item, then plain items. Each random search gives up after 100 tries.
-        while (temp.Count > 0 && chosenItems < itemCount) {
+        while (candidates.Count > 0 && chosenItems < itemCount) {
             GameObject obj = null;
 
             var attempts = 0;
             if (garbage < 1) {
-                foreach (var chk in temp) {
+                foreach (var chk in candidates) {
                     // Names stored in settings as scene_name are items already found, so they are
                     // skipped.
                     if (chk.name.Contains("garbage_") &&
@@ -324,7 +324,7 @@ public class HiddenObjectScene : MonoBehaviour {
             attempts = 0;
             if (zoom1 < 1 && obj == null && Player.player.playmode != (int) Player.PlayMode.ITEMS) {
                 while (attempts++ < 100) {
-                    obj = temp[Random.Range(0, temp.Count)];
+                    obj = candidates[Random.Range(0, candidates.Count)];
                     if (!Player.player.settings.Contains(activeScene + "_" + obj.name) &&
                         obj.name.Contains("zoom_1_")) {
                         zoom1 += 1;
@@ -338,7 +338,7 @@ public class HiddenObjectScene : MonoBehaviour {
             attempts = 0;
             if (zoom2 < 1 && obj == null && Player.player.playmode != (int) Player.PlayMode.ITEMS) {
                 while (attempts++ < 100) {
-                    obj = temp[Random.Range(0, temp.Count)];
+                    obj = candidates[Random.Range(0, candidates.Count)];
                     if (!Player.player.settings.Contains(activeScene + "_" + obj.name) &&
                         obj.name.Contains("zoom_2_")) {
                         zoom2 += 1;
@@ -352,7 +352,7 @@ public class HiddenObjectScene : MonoBehaviour {
             attempts = 0;
             if (obj == null) {
                 while (attempts++ < 100) {
-                    obj = temp[Random.Range(0, temp.Count)];
+                    obj = candidates[Random.Range(0, candidates.Count)];
                     if (!obj.name.Contains("garbage") && !obj.name.Contains("zoom") &&
                         !Player.player.settings.Contains(activeScene + "_" + obj.name))
                         break;
@@ -362,20 +362,20 @@ public class HiddenObjectScene : MonoBehaviour {
 
             // If every search failed, any remaining candidate is taken, even one already found.
             if (obj == null)
-                obj = temp[Random.Range(0, temp.Count)];
+                obj = candidates[Random.Range(0, candidates.Count)];
 
             // Candidates within 20 px of either screen edge are dropped from the pool and not
             // counted.
             if (obj != null && obj.transform.position.x < 20f || obj.transform.position.x > Camera.main.pixelWidth - 20
             ) // Object is out of bounds?
             {
-                temp.Remove(obj);
+                candidates.Remove(obj);
                 items.Remove(obj);
                 continue;
             }
 
             // Check to see if the object has a shadow
-            var shadow = tempshadows.Find(so => so.name == obj.name + "_shadow");
+            var shadow = shadows.Find(so => so.name == obj.name + "_shadow");
 
             // Items whose anchored y is below -360 are destroyed together with their shadow.
             if (obj.GetComponent<RectTransform>().anchoredPosition.y <
@@ -386,12 +386,12 @@ public class HiddenObjectScene : MonoBehaviour {
                 if (shadow != null)
                     Destroy(shadow.gameObject);
 
-                temp.Remove(obj);
+                candidates.Remove(obj);
                 items.Remove(obj);
                 continue;
             }
 
-            temp.Remove(obj);
+            candidates.Remove(obj);
 
             // If the object has a shadow, don't make the shadow want clicked, just the object
             if (shadow != null)
@@ -484,24 +484,24 @@ public class HiddenObjectScene : MonoBehaviour {
         }
 
 
-        var tempItems = new List<GameObject>();
+        var orderedItems = new List<GameObject>();
         // Reorders the player's list so garbage and zoom items come first, with the other items
         // after them in their original order.
         while (true) {
-            var _i = Player.player.items.Find(
-                _item => _item.name.Contains("garbage") || _item.name.Contains("zoom"));
-            if (_i == null)
+            var item = Player.player.items.Find(
+                o => o.name.Contains("garbage") || o.name.Contains("zoom"));
+            if (item == null)
                 break;
-            tempItems.Add(_i);
-            Player.player.items.Remove(_i);
+            orderedItems.Add(item);
+            Player.player.items.Remove(item);
         }
 
-        foreach (var _i in Player.player.items)
-            tempItems.Add(_i);
-        Player.player.items = tempItems;
+        foreach (var item in Player.player.items)
+            orderedItems.Add(item);
+        Player.player.items = orderedItems;
 
         // Turn off buttons on non-visible items so they cannot be clicked
-        foreach (var o in temp) {
+        foreach (var o in candidates) {
             o.AddComponent<CanvasGroup>().blocksRaycasts = false;
             var s = transform.Find(o.name + "_shadow");
 
@@ -527,17 +527,17 @@ public class HiddenObjectScene : MonoBehaviour {
         foreach (var z in zoom)
             z.SetActive(false);
 
-        foreach (var u in zoom) {
+        foreach (var zb in zoom) {
             // Show zoom button when item is in inventory
-            if (u.name.Contains("zoom_1"))
+            if (zb.name.Contains("zoom_1"))
                 if (Player.player.items.Find(item =>
                     item.name.Contains("zoom_1") && item.GetComponent<FoundObject>() == null))
-                    u.SetActive(true);
+                    zb.SetActive(true);
 
-            if (u.name.Contains("zoom_2"))
+            if (zb.name.Contains("zoom_2"))
                 if (Player.player.items.Find(item =>
                     item.name.Contains("zoom_2") && item.GetComponent<FoundObject>() == null))
-                    u.SetActive(true);
+                    zb.SetActive(true);
         }
     }
 
