@@ -33,29 +33,29 @@ public class HOInterface : MonoBehaviour
 
     public static T[] Randomize<T>(T[] source)
     {
-        var newArr = new List<T>();
-        var tmp = new List<T>(source);
+        var result = new List<T>();
+        var remaining = new List<T>(source);
 
         // Partial Fisher-Yates: each pass picks one of the first i entries and moves the last
         // unpicked entry into the picked slot. The source array is never modified, and an empty
         // array yields an empty result.
-        for (int i = tmp.Count; i > 0; --i)
+        for (int i = remaining.Count; i > 0; --i)
         {
             var randomIndex = Random.Range(0, i);
-            newArr.Add(tmp[randomIndex]);
+            result.Add(remaining[randomIndex]);
 
-            tmp[randomIndex] = tmp[i - 1];
+            remaining[randomIndex] = remaining[i - 1];
         }
 
-        return newArr.ToArray();
+        return result.ToArray();
     }
 
     public void AddWrong()
     {
-        GameObject tmp = Instantiate(wrong);
-        tmp.SetActive(true);
-        tmp.transform.SetParent(transform);
-        tmp.transform.position = Input.mousePosition;
+        GameObject mark = Instantiate(wrong);
+        mark.SetActive(true);
+        mark.transform.SetParent(transform);
+        mark.transform.position = Input.mousePosition;
     }
 
     public void AddBonus(GameObject obj, int amount, string multiplier = "")
@@ -69,15 +69,15 @@ public class HOInterface : MonoBehaviour
     public void AddBonus(Vector3 pos, int amount, string multiplier)
     {
         bonusAdded = true;
-        GameObject tmp = Instantiate(bonus);
-        tmp.SetActive(true);
-        tmp.transform.position = pos;
-        tmp.transform.SetParent(transform);
-        tmp.transform.Find("text").GetComponent<Text>().text = "+ " + amount.ToString();
-        tmp.transform.Find("multiplier").GetComponent<Text>().text = multiplier + LocalizedString.Localize("bonus");
+        GameObject popup = Instantiate(bonus);
+        popup.SetActive(true);
+        popup.transform.position = pos;
+        popup.transform.SetParent(transform);
+        popup.transform.Find("text").GetComponent<Text>().text = "+ " + amount.ToString();
+        popup.transform.Find("multiplier").GetComponent<Text>().text = multiplier + LocalizedString.Localize("bonus");
         // An empty multiplier hides the multiplier label completely.
-        if (multiplier.Length == 0) tmp.transform.Find("multiplier").gameObject.SetActive(false);
-        tmp.GetComponent<Bonus>().SetTargetPosition(score.transform.position, amount);
+        if (multiplier.Length == 0) popup.transform.Find("multiplier").gameObject.SetActive(false);
+        popup.GetComponent<Bonus>().SetTargetPosition(score.transform.position, amount);
     }
 
     void Awake()
@@ -212,16 +212,16 @@ public class HOInterface : MonoBehaviour
         {
             GameObject obj = null;
 
-            GameObject zoom = HiddenObjectScene.ActiveZoom();
+            GameObject activeZoom = HiddenObjectScene.ActiveZoom();
 
             bool deplete = true;
 
-            if (zoom != null)
+            if (activeZoom != null)
             {
                 string zoomname = "";
-                if (zoom.name.Contains("zoom_1"))
+                if (activeZoom.name.Contains("zoom_1"))
                     zoomname = "zoom_1";
-                if (zoom.name.Contains("zoom_2"))
+                if (activeZoom.name.Contains("zoom_2"))
                     zoomname = "zoom_2";
 
                 // Uses the last of the first amount items that belongs to the open zoom area. If
@@ -235,7 +235,7 @@ public class HOInterface : MonoBehaviour
 
                 if (obj == null)
                 {
-                    obj = zoom.transform.Find("close").gameObject;
+                    obj = activeZoom.transform.Find("close").gameObject;
                     deplete = false;
                 }
             }
@@ -268,10 +268,10 @@ public class HOInterface : MonoBehaviour
         
         if (deplete)
             Player.player.hint = 0;
-        GameObject tmp = Instantiate(hint);
-        tmp.SetActive(true);
-        tmp.transform.SetParent(obj.transform.parent);
-        tmp.transform.position = obj.transform.position;
+        GameObject marker = Instantiate(hint);
+        marker.SetActive(true);
+        marker.transform.SetParent(obj.transform.parent);
+        marker.transform.position = obj.transform.position;
     }
 
     void UpdateItems()
@@ -321,10 +321,10 @@ public class HOInterface : MonoBehaviour
 
         if (Player.player.playmode == 0 || Player.player.playmode == 2 || Player.player.playmode == 4)
         {
-            foreach (Text items in items)
-                items.gameObject.SetActive(true);
-            foreach (Image sils in sil)
-                sils.gameObject.SetActive(false);
+            foreach (Text item in items)
+                item.gameObject.SetActive(true);
+            foreach (Image silhouette in sil)
+                silhouette.gameObject.SetActive(false);
 
             for (int i = 0; i < amount; i++)
             {
@@ -349,15 +349,15 @@ public class HOInterface : MonoBehaviour
                             string[] separators = new string[] { " " };
                             string[] words = check.text.Split(separators, System.StringSplitOptions.RemoveEmptyEntries);
                             check.text = "";
-                            bool first = false;
+                            bool wordWritten = false;
                             foreach (string word in words)
                             {
-                                if (first) check.text += " ";
+                                if (wordWritten) check.text += " ";
                                 check.text += new string(Randomize(word.ToCharArray()));
-                                first = true;
+                                wordWritten = true;
                             }
                         }
-                            check.name = name;
+                        check.name = name;
                         // Mode 4 mirrors the label horizontally. A scale of 1 is restored in the
                         // other modes, because a found label has been shrunk towards zero.
                         check.transform.localScale = new Vector2((Player.player.playmode == 4) ? -1f : 1f, 1f);
@@ -373,8 +373,8 @@ public class HOInterface : MonoBehaviour
         }
         else if (Player.player.playmode == 1)
         {
-            foreach (Text items in items)
-                items.gameObject.SetActive(false);
+            foreach (Text item in items)
+                item.gameObject.SetActive(false);
             for (int i = 0; i < amount; i++)
             {
                 if (i >= Player.player.items.Count) break;
@@ -403,8 +403,8 @@ public class HOInterface : MonoBehaviour
         }
         else if (Player.player.playmode == 3)
         {
-            foreach (Text items in items)
-                items.gameObject.SetActive(false);
+            foreach (Text item in items)
+                item.gameObject.SetActive(false);
             differenceLabel.SetActive(true);
         }
 
