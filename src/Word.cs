@@ -280,7 +280,7 @@ public class Word : MonoBehaviour
             int testX = mCellX;
             int testY = mCellY;
 
-            bool Success = true;
+            bool success = true;
 
             for (int i = 0; i < mLength; i++)
             {
@@ -288,7 +288,7 @@ public class Word : MonoBehaviour
                 {
                     if (mData[testY * mW + testX] != mStr[i])
                     {
-                        Success = false;
+                        success = false;
                         break;
                     }
                 }
@@ -297,7 +297,7 @@ public class Word : MonoBehaviour
                 testY += mDeltaY;
             }
 
-            if (Success)
+            if (success)
             {
                 return true;
             }
@@ -424,7 +424,7 @@ public class Word : MonoBehaviour
                 int ex = endX;
                 int ey = startY;
 
-                int count1 = Mathf.Abs(ex - startX) + 1;
+                int selectedCount = Mathf.Abs(ex - startX) + 1;
                 int dx = ex > startX ? 1 : -1;
                 int dy = 0;
 
@@ -432,12 +432,12 @@ public class Word : MonoBehaviour
                 {
                     ex = startX;
                     ey = endY;
-                    count1 = Mathf.Abs(ey - startY) + 1;
+                    selectedCount = Mathf.Abs(ey - startY) + 1;
                     dx = 0;
                     dy = ey > startY ? 1 : -1;
                 }
 
-                if (count1 > 0)
+                if (selectedCount > 0)
                 {
                     foreach (WordLetters wl in mWordsPositions)
                     {
@@ -445,13 +445,13 @@ public class Word : MonoBehaviour
                         int y = startY;
 
                         // Cells are compared as a set, so a drag in either direction matches a
-                        // word. The count equals count1 only when the selection covers exactly
-                        // that word's cells.
-                        if (wl.pos.Count == count1)
+                        // word. The count equals selectedCount only when the selection covers
+                        // exactly that word's cells.
+                        if (wl.pos.Count == selectedCount)
                         {
                             int count = 0;
 
-                            for (int k = 0; k < count1; k++)
+                            for (int k = 0; k < selectedCount; k++)
                             {
                                 foreach (Vector2 p in wl.pos)
                                 {
@@ -463,7 +463,7 @@ public class Word : MonoBehaviour
                                 y += dy;
                             }
 
-                            if (count == count1)
+                            if (count == selectedCount)
                             {
                                 // Removing the word here keeps Hint and later drags from choosing
                                 // it again.
@@ -480,9 +480,9 @@ public class Word : MonoBehaviour
                                 obj.transform.localScale = selection.transform.localScale;
                                 obj.transform.eulerAngles = selection.transform.eulerAngles;
 
-                                RectTransform rt = selection.GetComponent<RectTransform>();
-                                RectTransform rt1 = obj.GetComponent<RectTransform>();
-                                rt1.sizeDelta = rt.sizeDelta;
+                                RectTransform barRect = selection.GetComponent<RectTransform>();
+                                RectTransform copyRect = obj.GetComponent<RectTransform>();
+                                copyRect.sizeDelta = barRect.sizeDelta;
 
                                 List<Color> colors = new List<Color>();
 
