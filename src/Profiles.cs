@@ -39,8 +39,7 @@ public class Profiles : MonoBehaviour
             players.Add(transform.Find("player" + i).gameObject);
             times.Add(transform.Find("time" + i).gameObject);
             stars.Add(transform.Find("stars" + i).gameObject);
-            var but = transform.Find("profile" + i).GetComponent<Button>();
-            buttons.Add(but);
+            buttons.Add(transform.Find("profile" + i).GetComponent<Button>());
         }
         
         transform.Find("select").GetComponent<Button>().onClick.AddListener(() => {
